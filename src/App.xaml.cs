@@ -14,7 +14,7 @@ namespace laptop
 
         public static XmlSource XmlDataSource;
         public static BreathGame breathGameFrom;
-        public static MainWindow mainFrom;
+        public static Home mainFrom;
         public static EKG ekgFrom;
         public static User_identify userIdentifyForm;
         public static MessageBoxPopup msgBoxForm;
@@ -49,7 +49,7 @@ namespace laptop
                 ClientBeforeStartApp StartClient = new ClientBeforeStartApp(regist);
                 StartClient.BeforeInit();
                 userIdentifyForm = new User_identify();
-                mainFrom = new MainWindow();
+                mainFrom = new Home();
                 msgBoxForm = new MessageBoxPopup();
                 userMsgBoxPopup = new UserMessageboxPopUp();
                 replayHeartForm = new ReplayHeartBeat();

@@ -13,7 +13,6 @@ using System.Diagnostics;
 using System.Reflection;
 using System.Windows.Threading;
 using System.ComponentModel;
-using GifImageLib;
 
 using NLog;
 
@@ -113,6 +112,16 @@ namespace laptop
             App.ekgFrom.Close();
             App.ekgFrom = new EKG();
             App.ekgFrom.Show();
+        }
+
+        /// <summary>
+        /// The sensor's relaxation level, raised on the ThinkReceive thread: the timer turns it
+        /// into stars and a message, and the relax suggestions open through Open.
+        /// </summary>
+        public void MsgSend(object sender, MessageBoxArgs e)
+        {
+            App.MyConfiger.HomePageRelaxationLevel = e.EngeryLeavel;
+            App.userMsgBoxPopup.Open();
         }
 
         public void dTimer_Tick(object sender, EventArgs e)

@@ -73,4 +73,11 @@ namespace laptop
         }
     }
 
+    public delegate void DisplayHeartBeatHandler(object sender, DisplayHeartBeatArgs e);
+    public delegate void PoorSignalHandler(double thePoorSingal);
+    public delegate void MessageBoxPupUpHandler(object sender, MessageBoxArgs e);
+    public delegate void BreathGameStartHandler(object sender, BreathgmaeArgs e);
+    public delegate void DisplayBreathHandler(double theResprationRate);
+    public delegate void MessageBoxResoultFeedBackHandler(bool resoult);
+    public delegate void EKGShowDelegate();
 }

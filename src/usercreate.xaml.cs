@@ -1,4 +1,3 @@
-using GifImageLib;
 using System;
 using System.Linq;
 using System.Windows;
