@@ -1,4 +1,5 @@
 using laptop.Function.UserData;
+using laptop.Tools;
 using NLog;
 using System;
 using System.Threading;
@@ -64,6 +65,7 @@ namespace laptop
                 // Subscribed before the receive thread starts, and after mainFrom is created, so
                 // no sensor message is raised without a handler.
                 thinkGear.MessageBoxEvent += new MessageBoxPupUpHandler(mainFrom.MsgSend);
+                thinkGear.HeartBeatEvent += new DisplayHeartBeatHandler(mainFrom.HeartBeatDisplay);
                 // A foreground thread by default, so while thinkGear.Start runs it keeps the
                 // process alive.
                 Thread oThreadThinkReceive = new Thread(new ThreadStart(thinkGear.Start));
@@ -81,6 +83,7 @@ namespace laptop
                     frmWel2.Show();
                 }
 
+                new CallMySpb().WorkStart();
                 // The apartment state must be set before Start; setting it afterwards throws.
                 oThreadThinkReceive.SetApartmentState(ApartmentState.MTA);
                 oThreadThinkReceive.Start();

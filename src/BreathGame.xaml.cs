@@ -448,6 +448,8 @@ namespace laptop
             try
             {
                 DisplayInit();
+                App.thinkGear.BreathGameEvent += new BreathGameStartHandler(BreathgamePlay);
+                App.thinkGear.PoorSignalEvent += new PoorSignalHandler(DisplayProgressBar);
                 ShowDialog();
             }
             catch (Exception ex)
@@ -463,6 +465,8 @@ namespace laptop
         /// <param name="e"></param>
         private void Window_Closing(object sender, System.ComponentModel.CancelEventArgs e)
         {
+            App.thinkGear.BreathGameEvent -= new BreathGameStartHandler(BreathgamePlay);
+            App.thinkGear.PoorSignalEvent -= new PoorSignalHandler(DisplayProgressBar);
         }
 
         /// <summary>

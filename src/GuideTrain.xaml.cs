@@ -24,7 +24,12 @@ namespace laptop
                 imgbrush.ImageSource = image.Source;
                 myGrid.Background = imgbrush;
             }
+            App.thinkGear.PoorSignalEvent += new PoorSignalHandler(CloseForm);
+        }
 
+        private void Window_Closed(object sender, EventArgs e)
+        {
+            App.thinkGear.PoorSignalEvent -= new PoorSignalHandler(CloseForm);
         }
         private void trainingGuideImage1_MouseUp(object sender, MouseButtonEventArgs e)
         {

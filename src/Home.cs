@@ -27,6 +27,7 @@ namespace laptop
         const double FormWidth = 800; //初始窗玻璃窗口的大小
         const double FormHeiht = 500; //初始窗玻璃窗口的大小
         private DispatcherTimer dTimer;
+        private int heartRateIndex = 0;
 
         //定义获取句柄的变量
         public IntPtr Handle;
@@ -109,7 +110,7 @@ namespace laptop
         {
             App.MyConfiger.HomePageRelaxationLevel = 0;
             App.MyConfiger.HomePageRespirationRate = 0;
-            App.ekgFrom.Close();
+            App.ekgFrom?.Close();
             App.ekgFrom = new EKG();
             App.ekgFrom.Show();
         }
@@ -122,6 +123,16 @@ namespace laptop
         {
             App.MyConfiger.HomePageRelaxationLevel = e.EngeryLeavel;
             App.userMsgBoxPopup.Open();
+        }
+
+        /// <summary>
+        /// Stores each heart rate from the sensor in the next slot of App.AverageHeartRate,
+        /// wrapping, for the timer to average.
+        /// </summary>
+        public void HeartBeatDisplay(object sender, DisplayHeartBeatArgs e)
+        {
+            App.AverageHeartRate[heartRateIndex] = e.HeartRate;
+            heartRateIndex = (heartRateIndex + 1) % App.AverageHeartRateLength;
         }
 
         public void dTimer_Tick(object sender, EventArgs e)
@@ -263,12 +274,20 @@ namespace laptop
         }
 
         /// <summary>
+        /// About hides itself when closed, so the one instance can be shown again.
+        /// </summary>
+        private void image8_MouseDown(object sender, MouseButtonEventArgs e)
+        {
+            App.frmAbout.Show();
+        }
+
+        /// <summary>
         /// A closed WPF window cannot be reopened, so each link closes the old instance and shows a
         /// new one. The profile opens modally and blocks this window until it closes.
         /// </summary>
         private void Image_MouseLeftButtonDown_1(object sender, MouseButtonEventArgs e)
         {
-            App.userForm.Close();
+            App.userForm?.Close();
             App.userForm = new User();
             App.userForm.ShowDialog();
         }
@@ -278,14 +297,14 @@ namespace laptop
             // Same reset as btTest_Click, but here the test opens modally.
             App.MyConfiger.HomePageRelaxationLevel = 0;
             App.MyConfiger.HomePageRespirationRate = 0;
-            App.ekgFrom.Close();
+            App.ekgFrom?.Close();
             App.ekgFrom = new EKG();
             App.ekgFrom.ShowDialog();
         }
 
         private void Image_MouseLeftButtonDown_3(object sender, MouseButtonEventArgs e)
         {
-            App.breathGameFrom.Close();
+            App.breathGameFrom?.Close();
             App.breathGameFrom = new BreathGame();
             App.breathGameFrom.ShowForm();
         }

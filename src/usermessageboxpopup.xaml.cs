@@ -137,7 +137,7 @@ namespace laptop
         {
             // A closed WPF window cannot be shown again, so each click replaces it with a new
             // BreathGame.
-            App.breathGameFrom.Close();
+            App.breathGameFrom?.Close();
             App.breathGameFrom = new BreathGame();
             App.breathGameFrom.ShowForm();
         }
