@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows;
+using System.Windows.Controls;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
 using NLog;
@@ -21,12 +22,20 @@ namespace laptop
         public EKG()
         {
             InitializeComponent();
-            Width = App.MyConfiger.FORM_WIDTH;
-            Height = App.MyConfiger.FORM_HEIGHT;
-            img1.Width = App.MyConfiger.PIC_WIDTH;
-            img1.Height = App.MyConfiger.PIC_HEIGHT;
-            img1.Source = new BitmapImage(new Uri(App.MyConfiger.HEART_IMG_PATH, UriKind.Relative));
+            ShowHeart(this, img1);
             App.thinkGear.HeartBeatEvent += new DisplayHeartBeatHandler(HeartBeatDisplay);
+        }
+
+        /// <summary>
+        /// Sizes a heart-rate window, this one or ReplayHeartBeat, and shows the heart picture.
+        /// </summary>
+        public static void ShowHeart(Window window, Image img)
+        {
+            window.Width = App.MyConfiger.FORM_WIDTH;
+            window.Height = App.MyConfiger.FORM_HEIGHT;
+            img.Width = App.MyConfiger.PIC_WIDTH;
+            img.Height = App.MyConfiger.PIC_HEIGHT;
+            img.Source = new BitmapImage(new Uri(App.MyConfiger.HEART_IMG_PATH, UriKind.Relative));
         }
 
         public void HeartBeatDisplay(object sender, DisplayHeartBeatArgs e)

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Threading;
 using System.Windows;
-using System.Windows.Media.Imaging;
 using NLog;
 
 namespace laptop
@@ -19,11 +18,7 @@ namespace laptop
         public ReplayHeartBeat()
         {
             InitializeComponent();
-            Width = App.MyConfiger.FORM_WIDTH;
-            Height = App.MyConfiger.FORM_HEIGHT;
-            img1.Width = App.MyConfiger.PIC_WIDTH;
-            img1.Height = App.MyConfiger.PIC_HEIGHT;
-            img1.Source = new BitmapImage(new Uri(App.MyConfiger.HEART_IMG_PATH, UriKind.Relative));
+            EKG.ShowHeart(this, img1);
         }
 
         /// <summary>
