@@ -209,28 +209,24 @@ using Logger = NLog.Logger;
 
             try
             {
-                Uri Urldownload = new Uri("http://download.example/updates/app/version.txt");
+                Uri Urldownload = new Uri("https://download.example/updates/app/version.txt");
                 System.Net.WebClient mywebclient = new System.Net.WebClient();
                 mywebclient.DownloadFile(Urldownload, App.MyConfiger.XmlUserSource + "\\version.txt");
 
                 using (StreamReader OpenFile = new StreamReader(App.MyConfiger.XmlUserSource + @"\version.txt"))
                 {
                     string str1 = OpenFile.ReadLine().ToString();
-                    string Onlineversion = str1.Substring(0, 3);
-                    string Onlinediteversion = str1.Substring(2, 3);
-                    string Localversion = AssemblyName.GetAssemblyName("Evritra Cardio Check.exe").Version.ToString();
-                    string Localversionlast = Localversion.Substring(0, 3);
-                    string Localversiondite = Localversion.Substring(2, 3);
+                    // Major, minor and build are compared as numbers; a revision is left out.
+                    Version Onlineversion = new Version(new Version(str1).ToString(3));
+                    Version Localversion = new Version(Assembly.GetExecutingAssembly().GetName().Version.ToString(3));
 
-                    if (float.Parse(Onlineversion) > float.Parse(Localversionlast) ||
-                        (float.Parse(Onlineversion) == float.Parse(Localversionlast) &&
-                        float.Parse(Onlinediteversion) > float.Parse(Localversiondite)))
+                    if (Onlineversion > Localversion)
                     {
                         Console.WriteLine(OpenFile.ReadLine());
                         System.Windows.Forms.DialogResult result = System.Windows.Forms.MessageBox.Show(masg1, masg2, System.Windows.Forms.MessageBoxButtons.YesNo);
                         if (result == System.Windows.Forms.DialogResult.Yes)
                         {
-                            System.Diagnostics.Process.Start("http://download.example/updates/app/setup.exe");
+                            System.Diagnostics.Process.Start("https://download.example/updates/app/setup.exe");
                         }
                     }
                     else
@@ -244,6 +240,7 @@ using Logger = NLog.Logger;
             catch (Exception ex)
             {
                 log.Info(ex.Message);
+                MessageBox.Show(ex.Message);
             }
         }
 

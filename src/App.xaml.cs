@@ -73,7 +73,7 @@ namespace laptop
 
                 // Only the exact, case-sensitive string "Yes" opens the main window; any other
                 // value shows the welcome screen. A null value throws here, and the catch below
-                // ends startup with no window shown and the sensor thread not started.
+                // shows the error and ends the program.
                 if (regist.GetStrFormRegistryKey().Equals("Yes"))
                 {
                     mainFrom.Show();
@@ -91,8 +91,11 @@ namespace laptop
             }
             catch (Exception ex)
             {
-                // Any failure skips the remaining startup steps and logs only the message.
+                // Any failure skips the remaining startup steps, shows the message and ends the
+                // program, so no hidden process is left.
                 log.Info(ex.Message);
+                MessageBox.Show(ex.Message);
+                Shutdown();
             }
         }
 

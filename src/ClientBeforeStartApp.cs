@@ -24,9 +24,9 @@ namespace laptop
             foreach (Process p in process)
             {
 
-                // Counts processes whose name contains the assembly name, leaving out names that
+                // Counts processes whose name is the assembly name, leaving out names that
                 // contain "vshost".
-                if (p.ProcessName.ToString().Contains(processNames)&&!p.ProcessName.ToString().Contains("vshost"))
+                if (p.ProcessName.ToString().Equals(processNames)&&!p.ProcessName.ToString().Contains("vshost"))
                 {
                     log.Info("process name is " + p.ProcessName+"--- "+processNames);
                     processNumber += 1;
@@ -63,7 +63,7 @@ namespace laptop
                 string processNames = System.Reflection.Assembly.GetExecutingAssembly().GetName().Name;
                 foreach (Process p in process)
                 {
-                    if (p.ProcessName.Contains(processNames) && p.Id != whoItis)
+                    if (p.ProcessName.Equals(processNames) && p.Id != whoItis)
                     {
                         p.Kill();
                         log.Info("-------" + p.ProcessName + "-" + p.Id + "--killed");

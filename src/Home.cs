@@ -83,9 +83,9 @@ namespace laptop
             }
             catch (DllNotFoundException) //如果不是Vista或win7系统 
             {
-                // DwmApi.dll exists only from Vista on. On older systems the application's main
-                // window gets a plain white background instead.
-                Application.Current.MainWindow.Background = System.Windows.Media.Brushes.White; //该窗口的背景设为白色 
+                // DwmApi.dll exists only from Vista on. On older systems this window gets a plain
+                // white background instead.
+                window.Background = System.Windows.Media.Brushes.White; //该窗口的背景设为白色 
             }
         }
 
@@ -238,7 +238,7 @@ namespace laptop
 
         public void OpenForm()
         {
-            dTimer = new DispatcherTimer();
+            dTimer.Tick -= new EventHandler(dTimer_Tick);
             dTimer.Tick += new EventHandler(dTimer_Tick);
             this.Show();
             this.Activate();
@@ -246,7 +246,7 @@ namespace laptop
 
         /// <summary>
         /// Close is cancelled by bthis_Closing, so only the kill ends anything. It kills the first
-        /// process whose name contains this assembly's name, skipping names that contain the vshost
+        /// process whose name is this assembly's name, skipping names that contain the vshost
         /// string given here.
         /// </summary>
         private void image6_MouseDown(object sender, MouseButtonEventArgs e)
@@ -259,7 +259,7 @@ namespace laptop
             {
                 Console.WriteLine(p1.ProcessName);
 
-                if (p1.ProcessName.ToString().Contains(str) && !p1.ProcessName.ToString().Contains("Evritra Cardio Check. vshost"))
+                if (p1.ProcessName.ToString().Equals(str) && !p1.ProcessName.ToString().Contains("Evritra Cardio Check. vshost"))
                 {
                     p1.Kill();
                     break;

@@ -61,13 +61,16 @@ namespace laptop
                     {
                         bCheck = false;
                     }
+                    Key3.Close();
                 }
                 else
                 {
                     // Creating the subkey here lets WriteToRegedit open it writable straight away.
                     RegistryKey Key2 = xnKey.CreateSubKey(RALVOVIA);
+                    Key2.Close();
                     bCheck = false;
                 }
+                xnKey.Close();
             }
             catch (Exception e)
             {

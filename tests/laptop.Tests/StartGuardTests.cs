@@ -1,4 +1,6 @@
+using System;
 using System.Diagnostics;
+using System.IO;
 using Microsoft.Win32;
 using laptop;
 using Xunit;
@@ -17,6 +19,25 @@ namespace laptop.Tests
 
             new ClientBeforeStartApp(regist).BeforeStartAppDoneStr("Yes");
             Assert.Equal("Yes", regist.GetStrFormRegistryKey());
+        }
+
+        [Fact]
+        public void OtherProgramsWhoseNamesHoldTheAppsNameAreNotKilled()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            Directory.CreateDirectory(folder);
+            string helper = Path.Combine(folder, "Evritra Cardio Check Helper");
+            File.Copy("/bin/sleep", helper);
+            ProcessStartInfo start = new ProcessStartInfo(helper, "30") { UseShellExecute = false };
+            Process[] others = { Process.Start(start), Process.Start(start) };
+
+            new ClientBeforeStartApp(new ImpBeforeStartApp()).BeforeInit();
+
+            foreach (Process other in others)
+            {
+                Assert.False(other.WaitForExit(500));
+                other.Kill();
+            }
         }
 
         [Fact]
