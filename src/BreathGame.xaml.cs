@@ -194,6 +194,8 @@ namespace laptop
                     // tick.
                     dTimer.Stop();
                     dTimerOver.Stop();
+                    // A new game counts its fast breaths from zero.
+                    MaxTime = 0;
 
                     ImageSource iamgeBalloon = new System.Windows.Media.Imaging.BitmapImage(new Uri("Resources\\balloon.png", UriKind.Relative));
                     balloon.Source = iamgeBalloon;
@@ -269,7 +271,7 @@ namespace laptop
             {
                 // DwmApi.dll may be absent on systems without desktop composition; fall back to a
                 // plain white background.
-                Application.Current.MainWindow.Background = Brushes.White;
+                window.Background = Brushes.White;
             }
         }
         public void SetTransparency()
@@ -467,6 +469,15 @@ namespace laptop
         {
             App.thinkGear.BreathGameEvent -= new BreathGameStartHandler(BreathgamePlay);
             App.thinkGear.PoorSignalEvent -= new PoorSignalHandler(DisplayProgressBar);
+            // A closed game must not finish later, and the keep-awake request ends with it.
+            storyboard_progressbar.Stop();
+            dTimer.Stop();
+            dTimerOver.Stop();
+            if (stopScreenProtect)
+            {
+                stopScreenProtect = false;
+                SetThreadExecutionState(ES_CONTINUOUS);
+            }
         }
 
         /// <summary>
@@ -820,11 +831,13 @@ namespace laptop
         {
             if (resoult)
             {
-                // Replay skips the loading bar: readings drive the balloon again at once.
+                // Replay skips the loading bar: readings drive the balloon again at once, and the
+                // 30-second success countdown starts afresh.
                 this.isPrograssBarFinish = true;
                 this.trainingguide1.Visibility = Visibility.Hidden;
                 isGameFinish = false;
                 DisplayInit();
+                dTimerOver.Start();
             }
             else
             {

@@ -94,7 +94,7 @@ namespace laptop
                 imgbrush.ImageSource = image.Source;
                 myGrid.Background = imgbrush;
 
-                for (int i = 0; i < myDS.Tables[0].Rows.Count; i++)
+                for (int i = 0; myDS.Tables.Count > 0 && i < myDS.Tables[0].Rows.Count; i++)
                 {
                     myDS.Tables[0].Rows[i][1] = "心率：";
                 }
@@ -139,9 +139,13 @@ namespace laptop
 
         private void button20_Click(object sender, EventArgs e)
         {
-            // SelectedIndex serves as the table row index, which holds only while the grid shows
-            // rows in table order.
-            int i = dataGrid.SelectedIndex;
+            // The selected row is found in the table, so a sorted grid still gives the row shown;
+            // with no row selected nothing is done.
+            int i = myDS.Tables[0].Rows.IndexOf((dataGrid.SelectedItem as DataRowView)?.Row);
+            if (i < 0)
+            {
+                return;
+            }
 
             ReplayHeartBeat _ReplayHeartBeat = new ReplayHeartBeat() ;
 
@@ -159,13 +163,17 @@ namespace laptop
 
         private void button21_Click(object sender, EventArgs e)
         {
-            int i = dataGrid.SelectedIndex;
+            int i = myDS.Tables[0].Rows.IndexOf((dataGrid.SelectedItem as DataRowView)?.Row);
+            if (i < 0)
+            {
+                return;
+            }
 
             ReplayHeartBeat _ReplayHeartBeat = new ReplayHeartBeat() ;
           
             _ReplayHeartBeat.Show();
 
-            _ReplayHeartBeat.FileName = myDS.Tables[0].Rows[dataGrid.SelectedIndex][3].ToString();
+            _ReplayHeartBeat.FileName = myDS.Tables[0].Rows[i][3].ToString();
 
 
             _ReplayHeartBeat.img1.Visibility = System.Windows.Visibility.Visible;
