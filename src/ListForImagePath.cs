@@ -32,9 +32,8 @@ namespace laptop
                     foreach (FileInfo file in directory.GetFiles())
                     {
                         string fullPath = file.FullName.ToString();
-                        // This is a substring match on the whole path, not a check of the file
-                        // extension.
-                        if (fullPath.Contains("jpg") || fullPath.Contains("png"))
+                        // The file's own extension is checked, whatever its case.
+                        if (file.Extension.ToLower() == ".jpg" || file.Extension.ToLower() == ".png")
                         {
                             picturePath.Add(Key, fullPath);
                             Key++;

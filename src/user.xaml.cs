@@ -186,8 +186,8 @@ namespace laptop
             catch (Exception ee)
             {
                 // Any exception stops the loop, and slots not yet reached keep their previous
-                // state.
-                Console.WriteLine(ee.Message);
+                // state; the error is shown.
+                System.Windows.MessageBox.Show(ee.Message);
             }
 
         }
@@ -231,7 +231,7 @@ namespace laptop
             catch (DllNotFoundException)
             {
                 // Dwmapi.dll可能丢失,系统可能不支持Aero
-                Application.Current.MainWindow.Background = System.Windows.Media.Brushes.White;
+                window.Background = System.Windows.Media.Brushes.White;
 
             }
         }

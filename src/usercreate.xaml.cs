@@ -93,9 +93,13 @@ namespace laptop
                     if (CheckData(theXmlpath))
                     {                    
                         // GroupName1 is set only by SetResult above, so it must run first;
-                        // otherwise this call throws and the catch below swallows the error.
+                        // otherwise this call throws and the catch below shows the error.
                         // CheckData has already refused the save when three Users are occupied.
-                        DataSource(theXmlpath, this.txtName.Text.ToString().Trim(), GroupName1.ToString().Trim(), profilePath, labBackgroundpath);                        
+                        // A profile that was refused or not stored starts no training.
+                        if (!DataSource(theXmlpath, this.txtName.Text.ToString().Trim(), GroupName1.ToString().Trim(), profilePath, labBackgroundpath))
+                        {
+                            return;
+                        }
                         // StartingTrainning runs synchronously through the delegate, before
                         // App.userForm.Init.
                         EKGShowDelegate currentFuncEKGShowDelegate = new EKGShowDelegate(App.userIdentifyForm.StartingTrainning);
@@ -110,8 +114,7 @@ namespace laptop
             }
             catch (Exception ee)
             {
-                // Failures reach only the console; the user sees no message.
-                Console.WriteLine(ee.Message);
+                System.Windows.MessageBox.Show(ee.Message);
             }
         }
 
@@ -126,12 +129,12 @@ namespace laptop
         /// <param name="thePath"></param>
         /// <param name="theName"></param>
         /// <param name="theGander"></param>
-        private void DataSource(string thePath, string theName, string theGander, string theProfile, string theBackground)
+        private bool DataSource(string thePath, string theName, string theGander, string theProfile, string theBackground)
         {
             // Stores one profile. An existing name and gender pair is rejected. Otherwise the
             // first User with an empty Name is reused, or a new User is appended while fewer than
             // three are occupied. Then the XML is saved, the pictures are copied into UserImage
-            // and this window closes.
+            // and this window closes. Returns true only then.
             try
             {
                 string theProfileName = "";
@@ -311,14 +314,16 @@ namespace laptop
 
                         App.userIdentifyForm.StrName = txtName.Text.ToString().Trim();
                         App.userIdentifyForm.StrGander = GroupName1.ToString().Trim();
+                        return true;
                     }
                 }
                
             }
             catch (Exception ee)
             {
-                Console.WriteLine(ee.Message);
+                System.Windows.MessageBox.Show(ee.Message);
             }
+            return false;
         }
         
         /// <summary>

@@ -119,11 +119,13 @@ namespace laptop
 
         private void btMusic_Click(object sender, RoutedEventArgs e)
         {
-            // The folder under Favorites is created if missing, then opened with the shell.
+            // The folder under Favorites is created if missing, then opened with the shell. A plain
+            // file at that path is left as it is, and nothing opens.
             string musicUrl = Environment.GetFolderPath(Environment.SpecialFolder.Favorites) + "\\Evritra\\music";
             if (System.IO.File.Exists(musicUrl))
             {
-                File.Create(musicUrl);
+                log.Info(musicUrl + " is a file");
+                return;
             }
             Console.WriteLine(musicUrl);
             if (!System.IO.Directory.Exists(musicUrl))
@@ -147,7 +149,8 @@ namespace laptop
             string movieUrl = Environment.GetFolderPath(Environment.SpecialFolder.Favorites) + "\\Evritra\\Movie";
             if (System.IO.File.Exists(movieUrl))
             {
-                File.Create(movieUrl);
+                log.Info(movieUrl + " is a file");
+                return;
             }
             Console.WriteLine(movieUrl);
             if (!System.IO.Directory.Exists(movieUrl))

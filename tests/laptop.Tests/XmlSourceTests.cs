@@ -36,6 +36,9 @@ namespace laptop.Tests
 
             source.DeleteRow(1);
             Assert.Equal(new[] { "Ben" }, Texts(source, "Name"));
+
+            source.IncreaseRow("Dora", "Female", "", "");
+            Assert.Equal(new[] { "1", "2" }, Texts(source, "ID"));
         }
     }
 }

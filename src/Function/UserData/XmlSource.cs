@@ -130,8 +130,8 @@ namespace laptop.Function.UserData
             String sourceFileName = null;
             String newDir = null;
             String targetFileName = null;
-            // The ID text is the user count before this add. id grows only after the row and both
-            // copies succeed.
+            // The ID text is the user count after this add, as CheckData numbers them. id grows as
+            // soon as the row is saved.
             if (id < 2)
             {
                 if (MyXmlSource != null)
@@ -140,7 +140,7 @@ namespace laptop.Function.UserData
                     XmlElement user = MyXmlSource.CreateElement("User");
 
                     XmlElement _id = MyXmlSource.CreateElement("ID");
-                    _id.InnerText = id.ToString();
+                    _id.InnerText = (id + 1).ToString();
                     user.AppendChild(_id);
 
                     XmlElement _name = MyXmlSource.CreateElement("Name");
@@ -162,8 +162,9 @@ namespace laptop.Function.UserData
 
                     root.AppendChild(user);
                     // Saved before the image copies, so if File.Copy throws, the row stays in the
-                    // file but id is not incremented.
+                    // file and is counted.
                     MyXmlSource.Save();
+                    id++;
 
 
                     sourceFileName = profile;
@@ -196,8 +197,6 @@ namespace laptop.Function.UserData
                             File.Copy(sourceFileName, targetFileName);
                         }
                     }
-
-                    id++;
                 }
             }
 
@@ -288,9 +287,8 @@ namespace laptop.Function.UserData
                             break;
                         }
                     }
-                    // The file is saved and id drops by one even when no User matched theid.
-                    MyXmlSource.Save();
-                    id--;
+                    // Renumbers the remaining IDs, counts them into id and saves the file.
+                    CheckData(MyXmlSource);
                 }
                     
             }
